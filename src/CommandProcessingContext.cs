@@ -102,7 +102,7 @@ namespace Solid.Commands
             {
                 this.mode = ExecutionMode.Explain;
             }
-            else if (argument.Type == ParameterType.SwitchParameter && (bool)argument.Value)
+            else if (argument.Type == ParameterType.BooleanParameter && (bool)argument.Value)
             {
                 if (parameter.Name == "help")
                 {

@@ -37,7 +37,7 @@ namespace Solid.Commands
         /// <param name="isCaseSensitive">Indicates whether the command parser is case sensitive</param>
         /// <param name="culture">Culture</param>
         /// <param name="userInputProvider">Provider of user input additional to standard input streams</param>
-        public CommandProcessingContextFactory(WorkDefinition workDefinition, CommandLineStyle commandlineStyle, CommandFormat format, bool isCaseSensitive
+        public CommandProcessingContextFactory(WorkDefinition workDefinition, Interactive.CommandLineStyle commandlineStyle, CommandFormat format, bool isCaseSensitive
             , CultureInfo culture, IUserInputProvider userInputProvider = default)
             : this(workDefinition, new UserInterfaceContext(commandlineStyle, format, isCaseSensitive, culture, userInputProvider))
         {
@@ -50,7 +50,7 @@ namespace Solid.Commands
         /// <param name="commandlineStyle">The command-line style to be used</param>
         /// <param name="format">The command format</param>
         /// <param name="isCaseSensitive">Indicates whether the command parser is case sensitive</param>
-        public CommandProcessingContextFactory(WorkDefinition workDefinition, CommandLineStyle commandlineStyle, CommandFormat format, bool isCaseSensitive = false)
+        public CommandProcessingContextFactory(WorkDefinition workDefinition, Interactive.CommandLineStyle commandlineStyle, CommandFormat format, bool isCaseSensitive = false)
             : this(workDefinition, commandlineStyle, format, isCaseSensitive, CultureInfo.CurrentCulture)
         {
         }
@@ -253,9 +253,9 @@ namespace Solid.Commands
             switch (this.uiContext.CommandLineStyle)
             {
                 // Any style other than Dos or Posix falls through to the portable parser.
-                case CommandLineStyle.Dos:
+                case Interactive.CommandLineStyle.Dos:
                     return new DosCommandlineParser(command, this.uiContext.FormatProvider, comparisonType).Parse(arguments);
-                case CommandLineStyle.Posix:
+                case Interactive.CommandLineStyle.Posix:
                     return new PosixCommandlineParser(command, this.uiContext.FormatProvider, comparisonType).Parse(arguments);
                 default:
                     return new PortableCommandlineParser(command, this.uiContext.FormatProvider, comparisonType).Parse(arguments);

@@ -112,8 +112,9 @@ namespace Solid.Commands
 
                     // A first cancellation request only signals the token and keeps waiting, so
                     // the job can stop cleanly; a second request while it is still running ends
-                    // the wait by throwing OperationCanceledException.
-                    if (inputProvider.GetIsCancellationRequested())
+                    // the wait by throwing OperationCanceledException. Without an input provider
+                    // there is nobody to ask.
+                    if (inputProvider != null && inputProvider.GetIsCancellationRequested())
                     {
                         tokenSource.Cancel();
 
@@ -213,7 +214,7 @@ namespace Solid.Commands
             foreach (var msg in messageLog.GetResults(ValidationLevel.Informational))
             {
                 var level = msg.Severity == ValidationLevel.Error ? LogMessageClass.Error
-                    : msg.Severity == ValidationLevel.Warning ? LogMessageClass.Warning : LogMessageClass.Information;
+                    : msg.Severity == ValidationLevel.Warning ? LogMessageClass.Warning : LogMessageClass.Info;
 
                 log.Write(level, prefix + msg.ObjectName + ": " + msg);
             }
@@ -300,8 +301,8 @@ namespace Solid.Commands
         }
 
         /// <summary>
-        /// Looks up the same argument as GetExplanation, so if it is the verify switch this method
-        /// calls itself again with the same state.
+        /// Looks up the same argument as GetExplanation; for the verify switch it returns the
+        /// switch's description.
         /// </summary>
         private string GetValidateExplanation()
         {
@@ -314,7 +315,7 @@ namespace Solid.Commands
 
             if (argument.Name.Equals(ValidateSwitchName, comparisonType))
             {
-                return GetValidateExplanation();
+                return argument.RelatedParameter.Description;
             }
 
             return Messages.NoExplanationAvailable;
@@ -646,14 +647,14 @@ namespace Solid.Commands
             return 80;
         }
 
-        public static CliSettings GetCommandLineSettings(CommandLineStyle cliStyle)
+        public static CliSettings GetCommandLineSettings(Interactive.CommandLineStyle cliStyle)
         {
             switch (cliStyle)
             {
-                case CommandLineStyle.Dos:
+                case Interactive.CommandLineStyle.Dos:
                     return DosSettings;
 
-                case CommandLineStyle.Posix:
+                case Interactive.CommandLineStyle.Posix:
                     return PosixSettings;
 
                 default:

@@ -37,7 +37,7 @@ namespace Solid.Commands
         /// Explain or Validate modes).
         /// </param>
         /// <param name="culture">The culture</param>
-        public ConsoleBasedLauncher(IWorkProvider workProvider, CommandLineStyle? commandLineStyle = null,
+        public ConsoleBasedLauncher(IWorkProvider workProvider, Interactive.CommandLineStyle? commandLineStyle = null,
             CommandFormat format = CommandFormat.SingleCommandOnly, bool isCaseSensitive = false, CultureInfo culture = null,
             IUserInputProvider userInputProvider = null, IObjectResolver objectResolver = null,
             ILogger log = null, bool isVerbose = false)

@@ -6,12 +6,12 @@ namespace Solid.Commands.Work
     /// <summary>
     /// Describes an argument that is expected by a command and can be bound.
     /// </summary>
-    public sealed class DateTimeSupportedArgument : SupportedArgument
+    public sealed class DateTimeParameter : CommandParameter
     {
         /// <summary>
         /// Creates an instance
         /// </summary>
-        public DateTimeSupportedArgument()
+        public DateTimeParameter()
         {
         }
 
@@ -20,29 +20,25 @@ namespace Solid.Commands.Work
         /// </summary>
         /// <param name="name">The name of the argument.</param>
         /// <param name="description">An optional description of the argument's purpose can be provided.</param>
-        public DateTimeSupportedArgument(string name, string description = null)
+        public DateTimeParameter(string name, string description = null)
             : base(name, description)
         {
         }
 
-        /// <inheritdoc cref="ArgumentType.DateTimeArgument"/>
-        internal override ArgumentType Type => ArgumentType.DateTimeArgument;
+        /// <inheritdoc cref="ParameterType.DateTimeParameter"/>
+        internal override ParameterType Type => ParameterType.DateTimeParameter;
 
-        /// <inheritdoc cref="SupportedArgument"/>
+        /// <inheritdoc cref="CommandParameter"/>
         internal override string TypeUiName => Messages.DateTimeWord;
 
         /// <inheritdoc/>
-        public override PassedArgument CreateExplainRequestParameter()
+        internal override PassedArgument CreateExplanationArgument()
         {
-            return new DateTimePassedArgument
-            {
-                Name = Name,
-                Explain = true
-            };
+            return new DateTimeArgument(this, default, true);
         }
 
         /// <inheritdoc/>
-        public override PassedArgument CreateParameter(string value, IFormatProvider formatProvider)
+        internal override PassedArgument CreateArgument(string value, IFormatProvider formatProvider)
         {
             // A blank value is rejected up front, so a missing date reports a clearer message than
             // a parse failure.
@@ -60,11 +56,7 @@ namespace Solid.Commands.Work
                 throw new CommandProcessingException(string.Format(Messages.CannotResolveArgument, value));
             }
 
-            return new DateTimePassedArgument
-            {
-                Name = Name,
-                SerializableValue = actualValue
-            };
+            return new DateTimeArgument(this, actualValue);
         }
     }
 }

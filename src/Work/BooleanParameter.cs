@@ -5,12 +5,12 @@ namespace Solid.Commands.Work
     /// <summary>
     /// Describes an argument that is expected by a command and can be bound.
     /// </summary>
-    public sealed class BooleanSupportedArgument : SupportedArgument
+    public sealed class BooleanParameter : CommandParameter
     {
         /// <summary>
         /// Creates an instance
         /// </summary>
-        public BooleanSupportedArgument()
+        public BooleanParameter()
         {
         }
 
@@ -19,29 +19,25 @@ namespace Solid.Commands.Work
         /// </summary>
         /// <param name="name">The name of the argument.</param>
         /// <param name="description">An optional description of the argument's purpose can be provided.</param>
-        public BooleanSupportedArgument(string name, string description = null)
+        public BooleanParameter(string name, string description = null)
             : base(name, description)
         {
         }
 
-        /// <inheritdoc cref="ArgumentType.BooleanArgument"/>
-        internal override ArgumentType Type => ArgumentType.BooleanArgument;
+        /// <inheritdoc cref="ParameterType.BooleanParameter"/>
+        internal override ParameterType Type => ParameterType.BooleanParameter;
 
-        /// <inheritdoc cref="SupportedArgument"/>
+        /// <inheritdoc cref="CommandParameter"/>
         internal override string TypeUiName => Messages.BooleanWord;
 
         /// <inheritdoc/>
-        public override PassedArgument CreateExplainRequestParameter()
+        internal override PassedArgument CreateExplanationArgument()
         {
-            return new BooleanPassedArgument
-            {
-                Name = Name,
-                Explain = true
-            };
+            return new BooleanArgument(this, default, true);
         }
 
         /// <inheritdoc/>
-        public override PassedArgument CreateParameter(string value, IFormatProvider formatProvider)
+        internal override PassedArgument CreateArgument(string value, IFormatProvider formatProvider)
         {
             // A null value yields true, so a switch given without a value reads as set.
             bool actualValue = true;
@@ -56,11 +52,7 @@ namespace Solid.Commands.Work
                 }
             }
 
-            return new BooleanPassedArgument
-            {
-                Name = Name,
-                SerializableValue = actualValue
-            };
+            return new BooleanArgument(this, actualValue);
         }
     }
 }

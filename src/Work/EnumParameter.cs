@@ -1,17 +1,18 @@
 using System;
+using System.Linq;
 
 namespace Solid.Commands.Work
 {
     /// <summary>
     /// Describes an argument that is expected by a command and can be bound.
     /// </summary>
-    public sealed class EnumSupportedArgument<TEnum> : SupportedArgument, ISubType
+    public sealed class EnumParameter<TEnum> : CommandParameter, ISubType
         where TEnum : struct
     {
         /// <summary>
         /// Creates an instance
         /// </summary>
-        public EnumSupportedArgument()
+        public EnumParameter()
         {
         }
 
@@ -20,33 +21,37 @@ namespace Solid.Commands.Work
         /// </summary>
         /// <param name="name">The name of the argument.</param>
         /// <param name="description">An optional description of the argument's purpose can be provided.</param>
-        public EnumSupportedArgument(string name, string description = null)
+        public EnumParameter(string name, string description = null)
             : base(name, description)
         {
         }
 
-        /// <inheritdoc cref="ArgumentType.EnumArgument"/>
-        internal override ArgumentType Type => ArgumentType.EnumArgument;
+        /// <inheritdoc cref="ParameterType.EnumParameter"/>
+        internal override ParameterType Type => ParameterType.EnumParameter;
 
         /// <inheritdoc/>
         Type ISubType.SubType => typeof(TEnum);
 
-        /// <inheritdoc cref="SupportedArgument"/>
+        /// <inheritdoc cref="CommandParameter"/>
         internal override string TypeUiName => Messages.OptionWord;
 
-        /// <inheritdoc/>
-        public override PassedArgument CreateExplainRequestParameter()
+        /// <summary>
+        /// Yields the members of the enumeration with their descriptions.
+        /// </summary>
+        internal override ParameterValue[] GetSupportedValues()
         {
-            // An explain request carries only the name and no parsed value.
-            return new EnumPassedArgument<TEnum>
-            {
-                Name = Name,
-                Explain = true
-            };
+            return Enum.GetValues(typeof(TEnum)).Cast<Enum>().Select(e => new ParameterValue(e.ToString(), e.ToDisplayString())).ToArray();
         }
 
         /// <inheritdoc/>
-        public override PassedArgument CreateParameter(string value, IFormatProvider formatProvider)
+        internal override PassedArgument CreateExplanationArgument()
+        {
+            // An explain request carries the default value in place of a parsed one.
+            return new EnumArgument<TEnum>(this, default, true);
+        }
+
+        /// <inheritdoc/>
+        internal override PassedArgument CreateArgument(string value, IFormatProvider formatProvider)
         {
             // A blank value is rejected before parsing, so Enum.TryParse never sees an empty
             // string.
@@ -63,11 +68,7 @@ namespace Solid.Commands.Work
                 throw new CommandProcessingException(string.Format(Messages.CannotResolveArgument, value));
             }
 
-            return new EnumPassedArgument<TEnum>
-            {
-                Name = Name,
-                Value = actualValue
-            };
+            return new EnumArgument<TEnum>(this, actualValue);
         }
     }
 }

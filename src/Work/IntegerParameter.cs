@@ -6,12 +6,12 @@ namespace Solid.Commands.Work
     /// <summary>
     /// Describes an argument that is expected by a command and can be bound.
     /// </summary>
-    public sealed class IntegerSupportedArgument : SupportedArgument
+    public sealed class IntegerParameter : CommandParameter
     {
         /// <summary>
         /// Creates an instance
         /// </summary>
-        public IntegerSupportedArgument()
+        public IntegerParameter()
         {
         }
 
@@ -20,29 +20,25 @@ namespace Solid.Commands.Work
         /// </summary>
         /// <param name="name">The name of the argument.</param>
         /// <param name="description">An optional description of the argument's purpose can be provided.</param>
-        public IntegerSupportedArgument(string name, string description = null)
+        public IntegerParameter(string name, string description = null)
             : base(name, description)
         {
         }
 
-        /// <inheritdoc cref="ArgumentType.IntegerArgument"/>
-        internal override ArgumentType Type => ArgumentType.IntegerArgument;
+        /// <inheritdoc cref="ParameterType.IntegerParameter"/>
+        internal override ParameterType Type => ParameterType.IntegerParameter;
 
-        /// <inheritdoc cref="SupportedArgument"/>
+        /// <inheritdoc cref="CommandParameter"/>
         internal override string TypeUiName => Messages.NumberWord;
 
         /// <inheritdoc/>
-        public override PassedArgument CreateExplainRequestParameter()
+        internal override PassedArgument CreateExplanationArgument()
         {
-            return new IntegerPassedArgument
-            {
-                Name = Name,
-                Explain = true
-            };
+            return new IntegerArgument(this, default, true);
         }
 
         /// <inheritdoc/>
-        public override PassedArgument CreateParameter(string value, IFormatProvider formatProvider)
+        internal override PassedArgument CreateArgument(string value, IFormatProvider formatProvider)
         {
             // A blank value is rejected before parsing, so empty input gets its own message.
             if (string.IsNullOrWhiteSpace(value))
@@ -59,11 +55,7 @@ namespace Solid.Commands.Work
                 throw new CommandProcessingException(string.Format(Messages.CannotResolveArgument, value));
             }
 
-            return new IntegerPassedArgument
-            {
-                Name = Name,
-                SerializableValue = actualValue
-            };
+            return new IntegerArgument(this, actualValue);
         }
     }
 }

@@ -8,19 +8,19 @@ namespace Solid.Commands.Work
 {
     /// <summary>
     /// <see cref="System.Xml.Serialization.XmlIncludeAttribute"/> lets the <see cref="System.Xml.Serialization.XmlSerializer"/> know the classes to consider when
-    /// serializing a <see cref="SupportedArgument"/>. Without <see cref="System.Xml.Serialization.XmlIncludeAttribute"/>s the serializer doesn't know
+    /// serializing a <see cref="CommandParameter"/>. Without <see cref="System.Xml.Serialization.XmlIncludeAttribute"/>s the serializer doesn't know
     /// <see cref="System.Type"/> it needs to cast the value back to.
     /// </summary>
-    [XmlInclude(typeof(BooleanSupportedArgument))]
-    [XmlInclude(typeof(DateTimeSupportedArgument))]
-    [XmlInclude(typeof(DecimalSupportedArgument))]
-    [XmlInclude(typeof(IntegerSupportedArgument))]
-    [XmlInclude(typeof(LongSupportedArgument))]
-    [XmlInclude(typeof(StringSupportedArgument))]
-    [XmlInclude(typeof(TimeSpanSupportedArgument))]
-    [XmlInclude(typeof(UuidSupportedArgument))]
+    [XmlInclude(typeof(BooleanParameter))]
+    [XmlInclude(typeof(DateTimeParameter))]
+    [XmlInclude(typeof(DecimalParameter))]
+    [XmlInclude(typeof(IntegerParameter))]
+    [XmlInclude(typeof(LongParameter))]
+    [XmlInclude(typeof(StringParameter))]
+    [XmlInclude(typeof(TimeSpanParameter))]
+    [XmlInclude(typeof(UuidParameter))]
     [DebuggerDisplay("Name = {" + nameof(Name) + "}, Alias = {Alias}, " + nameof(IsRequired) + " = {" + nameof(IsRequired) + "}")]
-    public abstract class SupportedArgument : NamedObject
+    public abstract class CommandParameter : NamedObject
     {
         /// <summary>
         /// Internal collection of argument names the user cannot use (e.g. "help", etc.)
@@ -28,12 +28,12 @@ namespace Solid.Commands.Work
         internal static HashSet<string> ReservedArgumentNames { get; } = new HashSet<string>(StringComparer.InvariantCultureIgnoreCase) { "h", "help", "v", "verify" };
 
         /// <summary>
-        /// Yields the generic arguments with their specs: help switch, etc.
+        /// Yields the generic parameters with their specs: help switch, etc.
         /// </summary>
-        internal static IEnumerable<SupportedArgument> GenericArguments { get; } = new SupportedArgument[]
+        internal static IEnumerable<CommandParameter> GenericParameters { get; } = new CommandParameter[]
                 {
-                    new BooleanSupportedArgument { AliasName = "h", Name = "help", Description = Messages.HelpSwitchDescription },
-                    new BooleanSupportedArgument { AliasName = "v", Name = "verify", Description = Messages.ValidateSwitchDescription }
+                    new BooleanParameter { AliasName = "h", Name = "help", Description = Messages.HelpSwitchDescription },
+                    new BooleanParameter { AliasName = "v", Name = "verify", Description = Messages.ValidateSwitchDescription }
                 };
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace Solid.Commands.Work
         /// <summary>
         /// Protected constructor enforces the consumer to use an explicit descendant class
         /// </summary>
-        protected SupportedArgument()
+        protected CommandParameter()
         {
         }
 
@@ -54,29 +54,29 @@ namespace Solid.Commands.Work
         /// </summary>
         /// <param name="name"></param>
         /// <param name="description"></param>
-        protected SupportedArgument(string name, string description)
+        protected CommandParameter(string name, string description)
             : base(name, description)
         {
         }
 
         /// <summary>
-        /// <see cref="CreateExplainRequestParameter"/> implements fluent API to build the help data.
+        /// <see cref="CreateExplanationArgument"/> creates the argument that requests the explanation of this parameter.
         /// </summary>
         /// <returns></returns>
-        public abstract PassedArgument CreateExplainRequestParameter();
+        internal abstract PassedArgument CreateExplanationArgument();
 
         /// <summary>
-        /// Creates an instance of a passed parameter.
+        /// Creates an instance of a passed argument.
         /// </summary>
         /// <param name="value">The value as a <see cref="string"/> that we need to convert.</param>
         /// <param name="formatProvider">A provider used in parsing some types (<see cref="DateTime"/>, <see cref="float"/>, etc.)</param>
         /// <returns>Something that inherits from <see cref="PassedArgument"/> that can be passed for execution.</returns>
-        public abstract PassedArgument CreateParameter(string value, IFormatProvider formatProvider);
+        internal abstract PassedArgument CreateArgument(string value, IFormatProvider formatProvider);
 
         /// <summary>
         /// Internal helper property to distinguish the parameters.
         /// </summary>
-        internal abstract ArgumentType Type { get; }
+        internal abstract ParameterType Type { get; }
 
         /// <summary>
         /// Yields the actual .NET type of the parameter in a readable string
@@ -106,6 +106,30 @@ namespace Solid.Commands.Work
         /// </summary>
         [XmlAttribute("subject")]
         public bool IsSubject { get; set; }
+
+        /// <summary>
+        /// Gets or sets whether the parameter is passed by its position instead of its name
+        /// </summary>
+        [XmlAttribute("positional")]
+        public bool IsPositional { get; set; }
+
+        /// <summary>
+        /// Gets or sets the values offered to the user in the help and the explanation
+        /// </summary>
+        [XmlArray(ElementName = "SupportedValues")]
+        [XmlArrayItem(ElementName = "Value")]
+        public List<ParameterValue> SupportedValues { get; set; } = new List<ParameterValue>();
+
+        /// <summary>
+        /// Gets or sets the validation of a passed value; it is not serialized
+        /// </summary>
+        [XmlIgnore]
+        internal Func<object, IValidationLogger, bool> ValidateValue { get; set; }
+
+        /// <summary>
+        /// Yields the values offered to the user.
+        /// </summary>
+        internal virtual ParameterValue[] GetSupportedValues() => SupportedValues.ToArray();
 
         /// <summary>
         /// Perform a basic validation of the parameter/command spec.

@@ -6,12 +6,12 @@ namespace Solid.Commands.Work
     /// <summary>
     /// Describes an argument that is expected by a command and can be bound.
     /// </summary>
-    public sealed class DecimalSupportedArgument : SupportedArgument
+    public sealed class DecimalParameter : CommandParameter
     {
         /// <summary>
         /// Creates an instance
         /// </summary>
-        public DecimalSupportedArgument()
+        public DecimalParameter()
         {
         }
 
@@ -20,29 +20,25 @@ namespace Solid.Commands.Work
         /// </summary>
         /// <param name="name">The name of the argument.</param>
         /// <param name="description">An optional description of the argument's purpose can be provided.</param>
-        public DecimalSupportedArgument(string name, string description = null)
+        public DecimalParameter(string name, string description = null)
             : base(name, description)
         {
         }
 
-        /// <inheritdoc cref="ArgumentType.DecimalArgument"/>
-        internal override ArgumentType Type => ArgumentType.DecimalArgument;
+        /// <inheritdoc cref="ParameterType.DecimalParameter"/>
+        internal override ParameterType Type => ParameterType.DecimalParameter;
 
-        /// <inheritdoc cref="SupportedArgument"/>
+        /// <inheritdoc cref="CommandParameter"/>
         internal override string TypeUiName => Messages.DecimalWord;
 
         /// <inheritdoc/>
-        public override PassedArgument CreateExplainRequestParameter()
+        internal override PassedArgument CreateExplanationArgument()
         {
-            return new DecimalPassedArgument
-            {
-                Name = Name,
-                Explain = true
-            };
+            return new DecimalArgument(this, default, true);
         }
 
         /// <inheritdoc/>
-        public override PassedArgument CreateParameter(string value, IFormatProvider formatProvider)
+        internal override PassedArgument CreateArgument(string value, IFormatProvider formatProvider)
         {
             // A blank value is rejected before parsing, so empty input gets its own message.
             if (string.IsNullOrWhiteSpace(value))
@@ -59,11 +55,7 @@ namespace Solid.Commands.Work
                 throw new CommandProcessingException(string.Format(Messages.CannotResolveArgument, value));
             }
 
-            return new DecimalPassedArgument
-            {
-                Name = Name,
-                SerializableValue = actualValue
-            };
+            return new DecimalArgument(this, actualValue);
         }
     }
 }

@@ -6,12 +6,12 @@ namespace Solid.Commands.Work
     /// <summary>
     /// Describes an argument that is expected by a command and can be bound.
     /// </summary>
-    public sealed class LongSupportedArgument : SupportedArgument
+    public sealed class LongParameter : CommandParameter
     {
         /// <summary>
         /// Creates an instance
         /// </summary>
-        public LongSupportedArgument()
+        public LongParameter()
         {
         }
 
@@ -20,29 +20,25 @@ namespace Solid.Commands.Work
         /// </summary>
         /// <param name="name">The name of the argument.</param>
         /// <param name="description">An optional description of the argument's purpose can be provided.</param>
-        public LongSupportedArgument(string name, string description = null)
+        public LongParameter(string name, string description = null)
             : base(name, description)
         {
         }
 
-        /// <inheritdoc cref="ArgumentType.LongArgument"/>
-        internal override ArgumentType Type => ArgumentType.LongArgument;
+        /// <inheritdoc cref="ParameterType.LongParameter"/>
+        internal override ParameterType Type => ParameterType.LongParameter;
 
-        /// <inheritdoc cref="SupportedArgument"/>
+        /// <inheritdoc cref="CommandParameter"/>
         internal override string TypeUiName => Messages.LargeNumberWord;
 
         /// <inheritdoc/>
-        public override PassedArgument CreateExplainRequestParameter()
+        internal override PassedArgument CreateExplanationArgument()
         {
-            return new LongPassedArgument
-            {
-                Name = Name,
-                Explain = true
-            };
+            return new LongArgument(this, default, true);
         }
 
         /// <inheritdoc/>
-        public override PassedArgument CreateParameter(string value, IFormatProvider formatProvider)
+        internal override PassedArgument CreateArgument(string value, IFormatProvider formatProvider)
         {
             // A blank value is rejected before parsing, so empty input gets its own message.
             if (string.IsNullOrWhiteSpace(value))
@@ -59,11 +55,7 @@ namespace Solid.Commands.Work
                 throw new CommandProcessingException(string.Format(Messages.CannotResolveArgument, value));
             }
 
-            return new LongPassedArgument
-            {
-                Name = Name,
-                SerializableValue = actualValue
-            };
+            return new LongArgument(this, actualValue);
         }
     }
 }
