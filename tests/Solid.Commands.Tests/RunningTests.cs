@@ -1,0 +1,178 @@
+using System;
+using System.Threading;
+using Solid.Commands.Work;
+using Xunit;
+
+namespace Solid.Commands.Tests
+{
+	public class RunningTests
+	{
+		[Fact]
+		public void TasksRunInTheOrderOfTheirDependencies()
+		{
+			// "a" is slow, so "b" and "c" would end first if they did not wait for it.
+			var work = new WorkBuilder().AddCommand("build", null, c =>
+			{
+				c.AddTask<SlowTask>("a");
+				c.AddTask<LogTask>("b").DependingOnTask("a");
+				c.AddTask<LogTask>("c").DependingOnPreviousTask();
+			});
+
+			var (exitCode, output) = Launch.Run(work, "build");
+
+			Assert.Equal(0, exitCode);
+			Assert.Equal(new[] { "ran a", "ran b", "ran c" }, output.Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
+		}
+
+		[Fact]
+		public void AnAbortedTaskCancelsWhatRequiresItsCompletionAndStartsWhatRequiresItsAbort()
+		{
+			var work = new WorkBuilder().AddCommand("build", null, c =>
+			{
+				c.AddTask<FailTask>("a");
+				c.AddTask<LogTask>("b").DependingOnTask("a");
+				c.AddTask<LogTask>("c").DependingOnTask("a", ProcessingStatus.Aborted);
+			});
+
+			var (exitCode, output) = Launch.Run(work, "build");
+
+			Assert.Equal(8, exitCode);
+			Assert.Contains("failed a", output);
+			Assert.Contains("ran c", output);
+			Assert.DoesNotContain("ran b", output);
+		}
+
+		[Fact]
+		public void AnExceptionOfATaskReachesTheCaller()
+		{
+			var work = new WorkBuilder().AddCommand("build", null, c => c.AddTask<CrashTask>("a"));
+
+			Assert.Equal("crashed a", Assert.Throws<InvalidOperationException>(() => Launch.Run(work, "build")).Message);
+		}
+
+		[Fact]
+		public void AMissingRequiredParameterAbortsBeforeAnyTask()
+		{
+			var work = new WorkBuilder().AddCommand("greet", null, c =>
+			{
+				c.WithRequiredParameter<StringParameter>("name", null);
+				c.AddTask<LogTask>("a");
+			});
+
+			var (exitCode, output) = Launch.Run(work, "greet");
+
+			Assert.Equal(8, exitCode);
+			Assert.Contains(string.Format(Messages.ParameterValueMissing, "name"), output);
+			Assert.DoesNotContain("ran a", output);
+		}
+
+		[Fact]
+		public void AJobExecutionTaskRunsTheNamedCommandWithTheArgumentsItDeclares()
+		{
+			var builder = new WorkBuilder();
+			builder.AddCommand("inner", null, c =>
+			{
+				c.WithOptionalParameter<StringParameter>("name", null);
+				c.AddTask<NameTask>("x");
+			});
+			builder.AddCommand("outer", null, c =>
+			{
+				c.WithOptionalParameter<StringParameter>("name", null);
+				c.AddJobExecutionTask("inner", "call");
+				c.AddTask<LogTask>("after").DependingOnTask("call");
+			});
+
+			var (exitCode, output) = Launch.Run(builder, "outer -name=Ann");
+
+			Assert.Equal(0, exitCode);
+			Assert.Equal(new[] { "hello Ann", "ran after" }, output.Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
+		}
+
+		[Fact]
+		public void VerifyReportsACircularTaskDependency()
+		{
+			var work = new WorkBuilder().AddCommand("build", null, c =>
+			{
+				c.AddTask<LogTask>("root");
+				c.AddTask<LogTask>("a").DependingOnTask("root");
+				c.AddTask<LogTask>("b").DependingOnTask("a");
+				c.Command.Tasks[1].RequiredTasks.Add(new TaskDependency("b"));
+			});
+
+			var (exitCode, output) = Launch.Run(work, "build -verify");
+
+			Assert.Equal(1, exitCode);
+			Assert.Contains(string.Format(Messages.CircularTaskDependency, "a"), output);
+		}
+
+		[Fact]
+		public void VerifyReportsACircularCallChain()
+		{
+			var builder = new WorkBuilder();
+			var one = builder.AddCommand("one");
+			builder.AddCommand("two").AddJobExecutionTask("one", "callOne");
+			one.AddJobExecutionTask("two", "callTwo");
+
+			var (exitCode, output) = Launch.Run(builder, "one -verify");
+
+			Assert.Equal(1, exitCode);
+			Assert.Contains(string.Format(Messages.CircularCallChain, "callTwo"), output);
+		}
+
+		[Fact]
+		public void VerifyPrintsOkForASoundCommandAndItsExplanationOnRequest()
+		{
+			var work = new WorkBuilder().AddCommand("build", null, c => c.AddTask<LogTask>("a"));
+
+			Assert.Equal((0, Messages.OK + Environment.NewLine), Launch.Run(work, "build -verify"));
+			Assert.Equal((0, Messages.ValidateSwitchDescription + Environment.NewLine), Launch.Run(work, "build -verify?"));
+		}
+
+		[Fact]
+		public void ABlankLineListsTheCommands()
+		{
+			var work = new WorkBuilder()
+				.AddHelpCommand("help", "Lists the commands.")
+				.AddCommand("build", "Builds it.", c => c.AddTask<LogTask>("a"));
+
+			var (exitCode, output) = Launch.Run(work, " ");
+
+			Assert.Equal(0, exitCode);
+			Assert.Matches(@"build +Builds it\.", output);
+			Assert.Matches(@"help +Lists the commands\.", output);
+		}
+
+		[Fact]
+		public void ACanceledRunStartsNoTaskAndGivesOne()
+		{
+			var work = new WorkBuilder().AddCommand("build", null, c => c.AddTask<LogTask>("a"));
+
+			var (exitCode, output) = Launch.Run(work, "build", token: new CancellationToken(true));
+
+			Assert.Equal(1, exitCode);
+			Assert.DoesNotContain("ran a", output);
+		}
+
+		[Fact]
+		public void ALongRunWithoutAnInputProviderCompletes()
+		{
+			// The launcher polls for cancellation while a task runs; without an input provider
+			// there is nothing to poll.
+			var work = new WorkBuilder().AddCommand("build", null, c => c.AddTask<SlowTask>("a"));
+
+			Assert.Equal((0, "ran a" + Environment.NewLine), Launch.Run(work, "build"));
+		}
+	}
+
+	/// <summary>Greets the person named by the "name" argument.</summary>
+	public class NameTask : ScheduledTask
+	{
+		[InArgument(IsRequired = true)]
+		public StringInArgument Person { get; } = new StringInArgument { ArgumentName = "name" };
+
+		protected override void Execute(ITaskExecutionContext context)
+		{
+			context.Log.Comment("hello " + Person.Get(context));
+		}
+	}
+}
