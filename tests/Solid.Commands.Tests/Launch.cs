@@ -28,6 +28,12 @@ namespace Solid.Commands.Tests
 
 		public static (int ExitCode, string Output) Run(ConsoleBasedLauncher launcher, string commandLine, CancellationToken token = default, string input = "")
 		{
+			return OnConsole(input, () => token.CanBeCanceled ? launcher.Process(commandLine, 8, token) : launcher.Process(commandLine));
+		}
+
+		/// <summary>Runs with the input given as the console's and returns what it wrote.</summary>
+		public static (int ExitCode, string Output) OnConsole(string input, Func<int> run)
+		{
 			var output = new StringWriter();
 			var (oldOut, oldIn) = (Console.Out, Console.In);
 
@@ -35,7 +41,7 @@ namespace Solid.Commands.Tests
 			Console.SetIn(new StringReader(input));
 			try
 			{
-				var exitCode = token.CanBeCanceled ? launcher.Process(commandLine, 8, token) : launcher.Process(commandLine);
+				var exitCode = run();
 
 				return (exitCode, output.ToString());
 			}
