@@ -13,9 +13,6 @@ namespace Solid.Commands.Work
     {
         private readonly Func<WorkDefinition> getWorkDefinition;
 
-        public HelpDisplayTask() {
-        }
-
         public HelpDisplayTask(string name, Func<WorkDefinition> getWorkDefinition) : base(name) {
             this.getWorkDefinition = getWorkDefinition;
         }

@@ -3,6 +3,7 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.Resources;
+using System.Threading;
 #pragma warning disable CS0618
 
 namespace Solid.Commands.Work
@@ -96,11 +97,10 @@ namespace Solid.Commands.Work
                 return;
             }
 
-            dependencyCount--;
-
             // Ready is raised only after the last dependency settles; e.g. with 2 dependencies,
-            // the second Completed event triggers it.
-            if (dependencyCount == 0) {
+            // the second Completed event triggers it. Dependencies may settle at once on other
+            // threads, so the count goes down atomically.
+            if (Interlocked.Decrement(ref dependencyCount) == 0) {
                 ChangeStatus(TaskExecutionStatus.Ready);
             }
         }

@@ -10,18 +10,21 @@ namespace Solid.Commands.Tests
 		[Fact]
 		public void TasksRunInTheOrderOfTheirDependencies()
 		{
-			// "a" is slow, so "b" and "c" would end first if they did not wait for it.
+			// "a" is slow, so the others would end first if they did not wait for it; "d" waits for
+			// the quick "x" and for "c".
 			var work = new WorkBuilder().AddCommand("build", null, c =>
 			{
 				c.AddTask<SlowTask>("a");
 				c.AddTask<LogTask>("b").DependingOnTask("a");
 				c.AddTask<LogTask>("c").DependingOnPreviousTask();
+				c.AddTask<LogTask>("x");
+				c.AddTask<LogTask>("d").DependingOnTask("x").DependingOnTask("c");
 			});
 
 			var (exitCode, output) = Launch.Run(work, "build");
 
 			Assert.Equal(0, exitCode);
-			Assert.Equal(new[] { "ran a", "ran b", "ran c" }, output.Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
+			Assert.Equal(new[] { "ran x", "ran a", "ran b", "ran c", "ran d" }, output.Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
 		}
 
 		[Fact]
