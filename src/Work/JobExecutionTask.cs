@@ -37,7 +37,7 @@ namespace Solid.Commands.Work
                 .Where(a => command.Parameters.Any(p => a.Name.Equals(p.Name, comparison) && a.Type == p.Type));
             var processingContext = new CommandProcessingContext(command, arguments, caller.UIContext);
             var executionContext = new JobExecutionContext(processingContext, caller.SchedulerContext);
-            var activation = new JobExecutionTaskActivation(caller.SchedulerContext, processingContext, this, executionContext, caller.QuietMode);
+            var activation = new JobExecutionTaskActivation(caller.SchedulerContext, processingContext, new JobExecutionTask(command.Name, null), executionContext, caller.QuietMode);
 
             activation.Execute();
 

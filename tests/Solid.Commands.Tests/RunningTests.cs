@@ -81,14 +81,15 @@ namespace Solid.Commands.Tests
 			builder.AddCommand("outer", null, c =>
 			{
 				c.WithOptionalParameter<StringParameter>("name", null);
-				c.AddJobExecutionTask("inner", "call");
+				c.AddTask<LogTask>("before");
+				c.AddJobExecutionTask("inner", "call").DependingOnTask("before");
 				c.AddTask<LogTask>("after").DependingOnTask("call");
 			});
 
 			var (exitCode, output) = Launch.Run(builder, "outer -name=Ann");
 
 			Assert.Equal(0, exitCode);
-			Assert.Equal(new[] { "hello Ann", "ran after" }, output.Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
+			Assert.Equal(new[] { "ran before", "hello Ann", "ran after" }, output.Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
 		}
 
 		[Fact]
