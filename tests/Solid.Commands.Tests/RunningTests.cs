@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Threading;
+using Solid.Commands.Interactive;
 using Solid.Commands.Work;
 using Xunit;
 
@@ -25,6 +27,18 @@ namespace Solid.Commands.Tests
 
 			Assert.Equal(0, exitCode);
 			Assert.Equal(new[] { "ran x", "ran a", "ran b", "ran c", "ran d" }, output.Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
+		}
+
+		[Fact]
+		public void AVerboseRunReportsTheStatusOfEachTask()
+		{
+			var work = new WorkBuilder().AddCommand("build", null, c => c.AddTask<LogTask>("a"));
+			var context = new UserInterfaceContext(Interactive.CommandLineStyle.Portable, CommandFormat.SingleCommandOnly, false, CultureInfo.InvariantCulture);
+
+			var output = Launch.Run(new ConsoleBasedLauncher(work, context, isVerbose: true), "build").Output;
+
+			Assert.Contains(string.Format(Messages.TaskStatusChanged, "a", "build", Messages.ProcessingWord), output);
+			Assert.Contains(string.Format(Messages.TaskStatusChanged, "a", "build", Messages.CompletedWord), output);
 		}
 
 		[Fact]
