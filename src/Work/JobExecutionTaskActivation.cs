@@ -15,7 +15,6 @@ namespace Solid.Commands.Work
         private readonly TaskSchedulerContext schedulerContext;
         private readonly ICommandProcessingContext processingContext;
         private readonly JobExecutionContext executionContext;
-        private readonly bool quietMode;
 
         /// <summary>
         /// The activation itself stays quiet: the command processor reports the command's status.
@@ -25,7 +24,6 @@ namespace Solid.Commands.Work
             this.schedulerContext = schedulerContext;
             this.processingContext = processingContext;
             this.executionContext = executionContext;
-            this.quietMode = quietMode;
             executionContext.QuietMode = quietMode;
         }
 
@@ -42,7 +40,7 @@ namespace Solid.Commands.Work
             }
 
             var tasks = processingContext.Command.Tasks;
-            var activations = tasks.Select(task => new TaskActivation(task, executionContext, quietMode || task.Silent)).ToList();
+            var activations = tasks.Select(task => new TaskActivation(task, executionContext, executionContext.QuietMode || task.Silent)).ToList();
 
             for (var i = 0; i < tasks.Count; i++) {
                 foreach (var dependency in tasks[i].RequiredTasks) {
