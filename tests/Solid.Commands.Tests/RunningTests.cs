@@ -13,7 +13,7 @@ namespace Solid.Commands.Tests
 		public void TasksRunInTheOrderOfTheirDependencies()
 		{
 			// "a" is slow, so the others would end first if they did not wait for it; "d" waits for
-			// the quick "x" and for "c".
+			// the quick "x" and for "c". When "x" runs beside "a" depends on the machine's threads.
 			var work = new WorkBuilder().AddCommand("build", null, c =>
 			{
 				c.AddTask<SlowTask>("a");
@@ -26,7 +26,9 @@ namespace Solid.Commands.Tests
 			var (exitCode, output) = Launch.Run(work, "build");
 
 			Assert.Equal(0, exitCode);
-			Assert.Equal(new[] { "ran x", "ran a", "ran b", "ran c", "ran d" }, output.Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
+			var lines = output.Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries);
+			Assert.Equal(new[] { "ran a", "ran b", "ran c", "ran d" }, Array.FindAll(lines, l => l != "ran x"));
+			Assert.InRange(Array.IndexOf(lines, "ran x"), 0, Array.IndexOf(lines, "ran d") - 1);
 		}
 
 		[Fact]
