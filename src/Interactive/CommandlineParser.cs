@@ -77,6 +77,12 @@ namespace Solid.Commands.Interactive
 				var parameter = FindParameter(name)
 					?? throw new CommandlineArgumentException(string.Format(Messages.ArgumentNotSupported, name));
 
+				// A parameter may be given once, by its name or its alias.
+				if (!used.Add(parameter))
+				{
+					throw new CommandlineArgumentException(string.Format(Messages.UniqueArgumentNameRequired, name));
+				}
+
 				if (isExplanationRequest)
 				{
 					result.Add(parameter.CreateExplanationArgument());
@@ -98,7 +104,6 @@ namespace Solid.Commands.Interactive
 					}
 				}
 
-				used.Add(parameter);
 				result.Add(CreateArgument(parameter, value));
 			}
 

@@ -33,8 +33,12 @@ namespace Solid.Commands.Work
             var caller = (JobExecutionContext)context;
             var command = Job.Get(context);
             var comparison = CommandProcessor.GetStringComparison(caller.UIContext.IsCaseSensitive);
+            // The called command gets copies, so AddArgument relates them to its own parameters
+            // and leaves the caller's arguments as they are.
             var arguments = caller.ProcessingContext.Arguments.Values
-                .Where(a => command.Parameters.Any(p => a.Name.Equals(p.Name, comparison) && a.Type == p.Type));
+                .Where(a => command.Parameters.Any(p => a.Name.Equals(p.Name, comparison) && a.Type == p.Type
+                    && (a.Type != ParameterType.EnumParameter || ((ISubType)a).SubType == ((ISubType)p).SubType)))
+                .Select(a => a.Copy());
             var processingContext = new CommandProcessingContext(command, arguments, caller.UIContext);
             var executionContext = new JobExecutionContext(processingContext, caller.SchedulerContext);
             var activation = new JobExecutionTaskActivation(caller.SchedulerContext, processingContext, new JobExecutionTask(command.Name, null), executionContext, caller.QuietMode);

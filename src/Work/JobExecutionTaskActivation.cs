@@ -50,8 +50,10 @@ namespace Solid.Commands.Work
 
             Run(activations);
 
+            // A task skipped because its dependency ended in another status than it requires
+            // leaves the command completed.
             ChangeStatus(activations.Any(a => a.Status == TaskExecutionStatus.Aborted) ? TaskExecutionStatus.Aborted
-                : schedulerContext.CancellationToken.IsCancellationRequested || activations.Any(a => a.Status != TaskExecutionStatus.Completed) ? TaskExecutionStatus.Canceled
+                : schedulerContext.CancellationToken.IsCancellationRequested ? TaskExecutionStatus.Canceled
                 : TaskExecutionStatus.Completed);
         }
 

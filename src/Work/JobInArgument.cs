@@ -30,7 +30,7 @@ namespace Solid.Commands.Work
       }
     }
 
-    internal override ParameterType Type { get { return ParameterType.BooleanParameter; } }
+    internal override ParameterType Type { get { return ParameterType.StringParameter; } }
 
     /// <summary>
     /// Throws InvalidOperationException when no name resolves and KeyNotFoundException when the

@@ -38,6 +38,8 @@ namespace Solid.Commands.Work {
 
         internal bool IsExplanationRequested { get; }
 
+        internal PassedArgument Copy() => (PassedArgument)MemberwiseClone();
+
         internal bool IsValid(IValidationLogger messageLog) {
             if (!IsProperName(Name)) {
                 return messageLog.AddError(string.Format(Messages.InvalidName, Name), Name);

@@ -13,7 +13,8 @@ namespace Solid.Commands.Tests
 		{
 			var work = new WorkBuilder()
 				.AddCommand("hello", null, c => c.AddTask<NameTask>("greet"))
-				.AddCommand("count", null, c => c.AddTask<CountTask>("count"));
+				.AddCommand("count", null, c => c.AddTask<CountTask>("count"))
+				.AddCommand("call", null, c => c.AddTask<FindTask>("find"));
 			var context = UserInterfaceContext.CreateConsoleContext(Interactive.CommandLineStyle.Portable, CommandFormat.SingleCommandOnly, false,
 				CultureInfo.InvariantCulture, ConsoleKey.Y, ConsoleKey.N, ConsoleKey.Escape);
 
@@ -38,6 +39,15 @@ namespace Solid.Commands.Tests
 			Assert.Equal(0, exitCode);
 			Assert.Contains(string.Format(Messages.CannotResolveArgument, "x"), output);
 			Assert.EndsWith("count 3" + Environment.NewLine, output);
+		}
+
+		[Fact]
+		public void ACommandAskedForIsFoundByItsName()
+		{
+			var (exitCode, output) = Run("call", "hello\n\n");
+
+			Assert.Equal(0, exitCode);
+			Assert.EndsWith("found hello" + Environment.NewLine, output);
 		}
 
 		[Fact]
@@ -66,6 +76,18 @@ namespace Solid.Commands.Tests
 				Assert.Null(provider.GetVerifiedSecret(secret));
 				return 0;
 			});
+		}
+	}
+
+	/// <summary>Writes the name of the command it is given.</summary>
+	public class FindTask : ScheduledTask
+	{
+		[InArgument(IsRequired = true)]
+		public JobInArgument Target { get; } = new JobInArgument { ArgumentName = "target" };
+
+		protected override void Execute(ITaskExecutionContext context)
+		{
+			context.Log.Comment("found " + Target.Get(context).Name);
 		}
 	}
 

@@ -14,7 +14,7 @@ namespace Solid.Commands.Tests
 		[InlineData("greet --name World -t 2", 0, "Hello, World.\nHello, World.")]
 		[InlineData("greet", 8, "The parameter \"name\" has no value.")]
 		[InlineData("greet --name World --times x", 8, "The value \"x\" cannot be converted")]
-		[InlineData("greet --bogus 1", 8, "Invalid syntax. The argument \"bogus\" is not supported.")]
+		[InlineData("greet --name World -t 1 --times 2", 8, "Invalid syntax. The parameter name or alias \"times\" is used more than once.")]
 		public void TheExampleAnswersWithItsExitCode(string arguments, int exitCode, string output)
 		{
 			var directory = new DirectoryInfo(System.AppContext.BaseDirectory);

@@ -43,22 +43,31 @@ namespace Solid.Commands.Tests
 			Assert.Contains(string.Format(Messages.TaskStatusChanged, "a", "build", Messages.CompletedWord), output);
 		}
 
-		[Fact]
-		public void AnAbortedTaskCancelsWhatRequiresItsCompletionAndStartsWhatRequiresItsAbort()
+		[Theory]
+		[InlineData(true, 8)]
+		[InlineData(false, 0)]
+		public void ATaskThatRequiresAnAbortRunsOnlyWhenItsDependencyFails(bool fails, int expectedExitCode)
 		{
 			var work = new WorkBuilder().AddCommand("build", null, c =>
 			{
-				c.AddTask<FailTask>("a");
+				if (fails)
+				{
+					c.AddTask<FailTask>("a");
+				}
+				else
+				{
+					c.AddTask<LogTask>("a");
+				}
+
 				c.AddTask<LogTask>("b").DependingOnTask("a");
 				c.AddTask<LogTask>("c").DependingOnTask("a", ProcessingStatus.Aborted);
 			});
 
 			var (exitCode, output) = Launch.Run(work, "build");
 
-			Assert.Equal(8, exitCode);
-			Assert.Contains("failed a", output);
-			Assert.Contains("ran c", output);
-			Assert.DoesNotContain("ran b", output);
+			Assert.Equal(expectedExitCode, exitCode);
+			Assert.Equal(fails, output.Contains("ran c"));
+			Assert.Equal(!fails, output.Contains("ran b"));
 		}
 
 		[Fact]
@@ -86,23 +95,26 @@ namespace Solid.Commands.Tests
 		}
 
 		[Fact]
-		public void AJobExecutionTaskRunsTheNamedCommandWithTheArgumentsItDeclares()
+		public void AJobExecutionTaskRunsTheNamedCommandWithTheArgumentsItDeclaresOfTheSameType()
 		{
 			var builder = new WorkBuilder();
 			builder.AddCommand("inner", null, c =>
 			{
 				c.WithOptionalParameter<StringParameter>("name", null);
+				c.WithOptionalParameter<EnumParameter<DayOfWeek>>("color", null);
 				c.AddTask<NameTask>("x");
+				c.AddTask<LogTask>("onFailure").DependingOnTask("x", ProcessingStatus.Aborted);
 			});
 			builder.AddCommand("outer", null, c =>
 			{
 				c.WithOptionalParameter<StringParameter>("name", null);
+				c.WithOptionalParameter<EnumParameter<Color>>("color", null);
 				c.AddTask<LogTask>("before");
 				c.AddJobExecutionTask("inner", "call").DependingOnTask("before");
 				c.AddTask<LogTask>("after").DependingOnTask("call");
 			});
 
-			var (exitCode, output) = Launch.Run(builder, "outer -name=Ann");
+			var (exitCode, output) = Launch.Run(builder, "outer -name=Ann -color=red");
 
 			Assert.Equal(0, exitCode);
 			Assert.Equal(new[] { "ran before", "hello Ann", "ran after" }, output.Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
