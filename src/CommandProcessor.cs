@@ -599,9 +599,9 @@ namespace Solid.Commands
 
                 builder.Append(param.Name);
 
-                // String parameters show their supported values as optional, since other values
-                // are also allowed; enum values are required choices.
-                if (param.Type == ParameterType.StringParameter)
+                // String parameters show their supported values, when they have any, as optional,
+                // since other values are also allowed; enum values are required choices.
+                if (param.Type == ParameterType.StringParameter && param.GetSupportedValues().Length > 0)
                 {
                     builder.Append('[');
                     builder.Append(style.Separator);

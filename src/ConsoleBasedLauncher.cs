@@ -44,11 +44,9 @@ namespace Solid.Commands
         {
             this.workProvider = workProvider ?? throw new ArgumentNullException(nameof(workProvider));
 
-            this.uiContext = commandLineStyle.HasValue ?
-                new UserInterfaceContext(commandLineStyle.Value, format,
-                    isCaseSensitive, culture, userInputProvider) :
-                // the following won't change the command line style or other settings in the current context.
-                new UserInterfaceContext(culture, userInputProvider);
+            // Without a style the operating system's is used, with the given format and case sensitivity.
+            this.uiContext = new UserInterfaceContext(commandLineStyle ?? UserInterfaceContext.OSCommandLineStyle, format,
+                    isCaseSensitive, culture, userInputProvider);
 
             this.objectResolver = objectResolver ?? VoidObjectResolver.Instance;
             this.culture = culture;

@@ -53,9 +53,10 @@ namespace Greeter
                 .AddHelpCommand("help", "Lists the commands.")
                 .AddCommand("greet", "Greets someone.", command =>
                 {
-                    command.WithRequiredParameter<StringParameter>("name", "Who to greet.")
-                        .WithOptionalParameter<IntegerParameter>("times", "t", "How many times.")
-                        .WithOptionalParameter<EnumParameter<Mood>>("mood", "How to greet.");
+                    command.WithRequiredParameter<StringParameter>("name", "Who to greet.");
+                    command.WithOptionalParameter<IntegerParameter>("times", "t", "How many times.")
+                        .WithValueValidation((value, log) => (int)value > 0 || log.AddError("Say it at least once."));
+                    command.WithOptionalParameter<EnumParameter<Mood>>("mood", "How to greet.");
                     command.AddTask<PrepareTask>("prepare", "Prepares the greeting.");
                     command.AddTask<GreetTask>("say", "Says the greeting.").DependingOnPreviousTask();
                 })

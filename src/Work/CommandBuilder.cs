@@ -21,46 +21,34 @@ namespace Solid.Commands.Work
 
 		public Command Command { get; }
 
-		public CommandBuilder WithOptionalParameter<TParameter>(string name, string description) where TParameter : CommandParameter, new()
+		public ParameterBuilder<TParameter> WithOptionalParameter<TParameter>(string name, string description) where TParameter : CommandParameter, new()
 		{
-			AddParameter<TParameter>(isRequired: false, name: name, alias: null, description: description);
-
-			return this;
+			return AddParameter<TParameter>(isRequired: false, name: name, alias: null, description: description);
 		}
 
-		public CommandBuilder WithOptionalParameter<TParameter>(string name, string alias, string description) where TParameter : CommandParameter, new()
+		public ParameterBuilder<TParameter> WithOptionalParameter<TParameter>(string name, string alias, string description) where TParameter : CommandParameter, new()
 		{
-			AddParameter<TParameter>(isRequired: false, name: name, alias: alias, description: description);
-
-			return this;
+			return AddParameter<TParameter>(isRequired: false, name: name, alias: alias, description: description);
 		}
 
-		public CommandBuilder WithOptionalPositionalParameter<TParameter>(string name, string description) where TParameter : CommandParameter, new()
+		public ParameterBuilder<TParameter> WithOptionalPositionalParameter<TParameter>(string name, string description) where TParameter : CommandParameter, new()
 		{
-			AddPositionalParameter<TParameter>(isRequired: false, name: name, description: description);
-
-			return this;
+			return AddPositionalParameter<TParameter>(isRequired: false, name: name, description: description);
 		}
 
-		public CommandBuilder WithRequiredPositionalParameter<TParameter>(string name, string description) where TParameter : CommandParameter, new()
+		public ParameterBuilder<TParameter> WithRequiredPositionalParameter<TParameter>(string name, string description) where TParameter : CommandParameter, new()
 		{
-			AddPositionalParameter<TParameter>(isRequired: true, name: name, description: description);
-
-			return this;
+			return AddPositionalParameter<TParameter>(isRequired: true, name: name, description: description);
 		}
 
-		public CommandBuilder WithRequiredParameter<TParameter>(string name, string description) where TParameter : CommandParameter, new()
+		public ParameterBuilder<TParameter> WithRequiredParameter<TParameter>(string name, string description) where TParameter : CommandParameter, new()
 		{
-			AddParameter<TParameter>(isRequired: true, name: name, alias: null, description: description);
-
-			return this;
+			return AddParameter<TParameter>(isRequired: true, name: name, alias: null, description: description);
 		}
 
-		public CommandBuilder WithRequiredParameter<TParameter>(string name, string alias, string description) where TParameter : CommandParameter, new()
+		public ParameterBuilder<TParameter> WithRequiredParameter<TParameter>(string name, string alias, string description) where TParameter : CommandParameter, new()
 		{
-			AddParameter<TParameter>(isRequired: true, name: name, alias: alias, description: description);
-
-			return this;
+			return AddParameter<TParameter>(isRequired: true, name: name, alias: alias, description: description);
 		}
 
 		public TaskBuilder<TScheduledTask> AddTask<TScheduledTask>(TScheduledTask task) where TScheduledTask : ScheduledTask

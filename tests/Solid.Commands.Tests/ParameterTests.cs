@@ -19,16 +19,15 @@ namespace Solid.Commands.Tests
 		{
 			return new WorkBuilder().AddCommand("all", null, c =>
 			{
-				c.WithRequiredPositionalParameter<StringParameter>("text", null)
-					.WithOptionalParameter<BooleanParameter>("flag", null)
-					.WithOptionalParameter<DateTimeParameter>("when", null)
-					.WithOptionalParameter<DecimalParameter>("amount", null)
-					.WithOptionalParameter<LongParameter>("big", null)
-					.WithOptionalParameter<EnumParameter<Color>>("color", null)
-					.WithOptionalParameter<TimeSpanParameter>("span", null)
-					.WithOptionalParameter<UuidParameter>("id", null);
-				c.WithOptionalParameter<IntegerParameter>("count", "c", null);
-				new ParameterBuilder<IntegerParameter>((IntegerParameter)c.Command.Parameters[^1])
+				c.WithRequiredPositionalParameter<StringParameter>("text", null);
+				c.WithOptionalParameter<BooleanParameter>("flag", null);
+				c.WithOptionalParameter<DateTimeParameter>("when", null);
+				c.WithOptionalParameter<DecimalParameter>("amount", null);
+				c.WithOptionalParameter<LongParameter>("big", null);
+				c.WithOptionalParameter<EnumParameter<Color>>("color", null);
+				c.WithOptionalParameter<TimeSpanParameter>("span", null);
+				c.WithOptionalParameter<UuidParameter>("id", null);
+				c.WithOptionalParameter<IntegerParameter>("count", "c", null)
 					.WithValueValidation((value, log) => (int)value > 0 || log.AddError("count must be positive"));
 				c.AddTask<EchoTask>("echo");
 			});

@@ -33,7 +33,7 @@ namespace Solid.Commands.Tests
 			var builder = new WorkBuilder();
 			builder.AddVerbAndSubject("add", "user").AddTask<LogTask>("a");
 
-			Assert.Equal((0, "ran a" + Environment.NewLine), Launch.Run(builder, commandLine, format: format));
+			Assert.Equal((0, "ran a" + Environment.NewLine), Launch.Run(new ConsoleBasedLauncher(builder, format: format), commandLine));
 		}
 
 		[Fact]
@@ -42,7 +42,7 @@ namespace Solid.Commands.Tests
 			var work = ParameterTests.CreateWork();
 
 			Assert.Contains(Messages.IntegerDescription.Substring(0, 10), Launch.Run(work, "all -c?").Output);
-			Assert.Contains(Messages.AvailableParameters, Launch.Run(work, "all -h").Output);
+			Assert.Contains(" all text [-flag", Launch.Run(work, "all -h").Output);
 			Assert.Equal((0, Messages.OK + Environment.NewLine), Launch.Run(work, "all x -verify"));
 		}
 
