@@ -17,8 +17,8 @@ namespace Solid.Commands
 
         public JobExecutionContext(ICommandProcessingContext processingContext, TaskSchedulerContext schedulerContext)
         {
-            ProcessingContext = processingContext ?? throw new ArgumentNullException(nameof(processingContext));
-            SchedulerContext = schedulerContext ?? throw new ArgumentNullException(nameof(schedulerContext));
+            ProcessingContext = processingContext;
+            SchedulerContext = schedulerContext;
             answers = new ConcurrentDictionary<string, object>(processingContext.UIContext.IsCaseSensitive ? StringComparer.Ordinal : StringComparer.OrdinalIgnoreCase);
         }
 

@@ -31,7 +31,7 @@ namespace Solid.Commands.Interactive
 		/// </summary>
 		protected CommandlineParser(Command command, IFormatProvider formatProvider, StringComparison comparisonType, char separator, bool valueMayFollow, params string[] prefixes)
 		{
-			this.command = command ?? throw new ArgumentNullException(nameof(command));
+			this.command = command;
 			this.formatProvider = formatProvider;
 			this.comparisonType = comparisonType;
 			this.separator = separator;

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Text;
 using System.Threading;
 
@@ -14,7 +13,7 @@ namespace Solid.Commands.Interactive
 
 		public ConsoleInputProvider(IFormatProvider formatProvider, ConsoleKey yesKey, ConsoleKey noKey, ConsoleKey cancelKey, char mask)
 		{
-			this.formatProvider = formatProvider ?? CultureInfo.CurrentCulture;
+			this.formatProvider = formatProvider;
 			this.yesKey = yesKey;
 			this.noKey = noKey;
 			this.cancelKey = cancelKey;
@@ -26,7 +25,9 @@ namespace Solid.Commands.Interactive
 		#region fields
 
 		private readonly IFormatProvider formatProvider;
-		private readonly ConsoleKey yesKey, noKey, cancelKey;
+		private readonly ConsoleKey yesKey;
+		private readonly ConsoleKey noKey;
+		private readonly ConsoleKey cancelKey;
 		private readonly char mask;
 		/// <summary>
 		/// Held while asking; cancellation polling from another thread then gives false and leaves
@@ -47,7 +48,12 @@ namespace Solid.Commands.Interactive
 			{
 				try
 				{
-					return !Console.IsOutputRedirected && Console.WindowWidth > 0 ? Console.WindowWidth : 80;
+					if (!Console.IsOutputRedirected && Console.WindowWidth > 0)
+					{
+						return Console.WindowWidth;
+					}
+
+					return 80;
 				}
 				catch (Exception)
 				{
@@ -65,16 +71,40 @@ namespace Solid.Commands.Interactive
 			lock (consoleLock)
 			{
 				WriteDescription(request);
+
 				var question = string.Format(formatProvider, "{0} [{1}/{2}/{3}] ", request.Prompt, yesKey, noKey, cancelKey);
+
 				Console.Write(question);
-				ConsoleKey? answer;
-				// A terminal waits for an answering key; redirected input asks again after any other line.
-				while ((answer = Console.IsInputRedirected ? ParseAnswer(Console.In.ReadLine()) : Match(Console.ReadKey(intercept: true).Key)) == null)
+
+				var answer = ReadConfirmation();
+
+				// A terminal waits for an answering key; redirected input asks again after any
+				// other line.
+				while (answer == null)
 				{
-					Console.Write(Console.IsInputRedirected ? Environment.NewLine + question : string.Empty);
+					if (Console.IsInputRedirected)
+					{
+						Console.Write(Environment.NewLine + question);
+					}
+
+					answer = ReadConfirmation();
 				}
-				Console.WriteLine(Console.IsInputRedirected ? string.Empty : answer.ToString());
-				return answer == cancelKey ? null : answer == yesKey;
+
+				if (Console.IsInputRedirected)
+				{
+					Console.WriteLine();
+				}
+				else
+				{
+					Console.WriteLine(answer);
+				}
+
+				if (answer == cancelKey)
+				{
+					return null;
+				}
+
+				return answer == yesKey;
 			}
 		}
 
@@ -84,13 +114,16 @@ namespace Solid.Commands.Interactive
 			{
 				return false;
 			}
+
 			try
 			{
 				var isCancelled = false;
+
 				while (!isCancelled && Console.KeyAvailable)
 				{
 					isCancelled = Console.ReadKey(intercept: true).Key == cancelKey;
 				}
+
 				return isCancelled;
 			}
 			finally
@@ -99,11 +132,20 @@ namespace Solid.Commands.Interactive
 			}
 		}
 
-		public string GetVerifiedInput(VerifiableUserRequest request) => GetVerified(request, false);
+		public string GetVerifiedInput(VerifiableUserRequest request)
+		{
+			return GetVerified(request, false);
+		}
 
-		public string GetVerifiedSecret(VerifiableUserRequest request) => GetVerified(request, true);
+		public string GetVerifiedSecret(VerifiableUserRequest request)
+		{
+			return GetVerified(request, true);
+		}
 
-		public void Display(string message) => Console.WriteLine(message);
+		public void Display(string message)
+		{
+			Console.WriteLine(message);
+		}
 
 		/// <summary>
 		/// Asks until the answer passes the request's check; null on cancel or end of input.
@@ -113,15 +155,25 @@ namespace Solid.Commands.Interactive
 			lock (consoleLock)
 			{
 				WriteDescription(request);
+
 				while (true)
 				{
 					Console.Write(request.Prompt + (isSecret ? " " : Environment.NewLine));
+
 					var answer = ReadAnswer(isSecret);
-					var result = answer == null ? null : request.Verify?.Invoke(answer);
-					if (result == null || result.IsValid)
+
+					if (answer == null || request.Verify == null)
 					{
 						return answer;
 					}
+
+					var result = request.Verify(answer);
+
+					if (result.IsValid)
+					{
+						return answer;
+					}
+
 					Console.WriteLine(result.ToString(Environment.NewLine));
 				}
 			}
@@ -133,15 +185,47 @@ namespace Solid.Commands.Interactive
 		/// </summary>
 		private string ReadAnswer(bool isSecret)
 		{
-			Func<string> readLine = Console.IsInputRedirected ? Console.In.ReadLine : () => ReadKeyLine(isSecret);
-			var line = readLine();
-			Console.Write(isSecret && Console.IsInputRedirected ? Environment.NewLine : string.Empty);
-			var text = new StringBuilder(line);
-			while (!isSecret && !string.IsNullOrEmpty(line) && !string.IsNullOrEmpty(line = readLine()))
+			var line = ReadLine(isSecret);
+
+			if (isSecret && Console.IsInputRedirected)
 			{
-				text.Append(Environment.NewLine).Append(line);
+				Console.WriteLine();
 			}
-			return line == null && (text.Length == 0 || !Console.IsInputRedirected) ? null : text.ToString();
+
+			if (line == null)
+			{
+				return null;
+			}
+
+			var text = new StringBuilder(line);
+
+			while (!isSecret && line.Length > 0)
+			{
+				line = ReadLine(false);
+
+				if (line == null)
+				{
+					return Console.IsInputRedirected ? text.ToString() : null;
+				}
+
+				if (line.Length > 0)
+				{
+					text.Append(Environment.NewLine);
+					text.Append(line);
+				}
+			}
+
+			return text.ToString();
+		}
+
+		private string ReadLine(bool isSecret)
+		{
+			if (Console.IsInputRedirected)
+			{
+				return Console.In.ReadLine();
+			}
+
+			return ReadKeyLine(isSecret);
 		}
 
 		/// <summary>
@@ -151,6 +235,7 @@ namespace Solid.Commands.Interactive
 		{
 			var line = new StringBuilder();
 			var key = Console.ReadKey(intercept: true);
+
 			while (key.Key != cancelKey && key.Key != ConsoleKey.Enter)
 			{
 				if (key.Key == ConsoleKey.Backspace && line.Length > 0)
@@ -163,29 +248,73 @@ namespace Solid.Commands.Interactive
 					line.Append(key.KeyChar);
 					Console.Write(isSecret ? mask : key.KeyChar);
 				}
+
 				key = Console.ReadKey(intercept: true);
 			}
+
 			Console.WriteLine();
-			return key.Key == cancelKey ? null : line.ToString();
+
+			if (key.Key == cancelKey)
+			{
+				return null;
+			}
+
+			return line.ToString();
 		}
 
 		/// <summary>
-		/// The end of input cancels; whole key names go before first characters ("Escape" is no E).
+		/// A terminal answers with one of the three keys, redirected input with a line.
 		/// </summary>
-		private ConsoleKey? ParseAnswer(string line) => line == null ? cancelKey :
-			Match(key => string.Equals(line.Trim(), key.ToString(), StringComparison.OrdinalIgnoreCase))
-			?? Match(key => line.Trim().Length > 0 && KeyChar(key) == char.ToUpperInvariant(line.Trim()[0]));
+		private ConsoleKey? ReadConfirmation()
+		{
+			if (Console.IsInputRedirected)
+			{
+				return ParseAnswer(Console.In.ReadLine());
+			}
 
-		private ConsoleKey? Match(ConsoleKey pressed) => Match(key => key == pressed);
+			var key = Console.ReadKey(intercept: true).Key;
 
-		private ConsoleKey? Match(Func<ConsoleKey, bool> isMatch) =>
-			isMatch(cancelKey) ? cancelKey : isMatch(yesKey) ? yesKey : isMatch(noKey) ? noKey : null;
+			if (key == cancelKey || key == yesKey || key == noKey)
+			{
+				return key;
+			}
 
-		private static char KeyChar(ConsoleKey key) => key is >= ConsoleKey.A and <= ConsoleKey.Z or >= ConsoleKey.D0 and <= ConsoleKey.D9 ? (char)key
-			: key is >= ConsoleKey.NumPad0 and <= ConsoleKey.NumPad9 ? (char)('0' + (key - ConsoleKey.NumPad0)) : '\0';
+			return null;
+		}
 
-		private static void WriteDescription(UserRequest request) =>
-			Console.Write((request ?? throw new ArgumentNullException(nameof(request))).Description is string description ? description + Environment.NewLine : string.Empty);
+		/// <summary>
+		/// A line answers with a key's name or its first letter, in any case; the end of input
+		/// cancels.
+		/// </summary>
+		private ConsoleKey? ParseAnswer(string line)
+		{
+			if (line == null)
+			{
+				return cancelKey;
+			}
+
+			var answer = line.Trim();
+
+			foreach (var key in new[] { cancelKey, yesKey, noKey })
+			{
+				var name = key.ToString();
+
+				if (answer.Equals(name, StringComparison.OrdinalIgnoreCase) || answer.Equals(name.Substring(0, 1), StringComparison.OrdinalIgnoreCase))
+				{
+					return key;
+				}
+			}
+
+			return null;
+		}
+
+		private static void WriteDescription(UserRequest request)
+		{
+			if (request.Description != null)
+			{
+				Console.WriteLine(request.Description);
+			}
+		}
 
 		#endregion methods
 	}

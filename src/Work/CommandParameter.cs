@@ -28,7 +28,7 @@ namespace Solid.Commands.Work
         internal static HashSet<string> ReservedArgumentNames { get; } = new HashSet<string>(StringComparer.InvariantCultureIgnoreCase) { "h", "help", "v", "verify" };
 
         /// <summary>
-        /// Yields the generic parameters with their specs: help switch, etc.
+        /// Yields the generic arguments with their specs: help switch, etc.
         /// </summary>
         internal static IEnumerable<CommandParameter> GenericParameters { get; } = new CommandParameter[]
                 {
@@ -60,13 +60,13 @@ namespace Solid.Commands.Work
         }
 
         /// <summary>
-        /// <see cref="CreateExplanationArgument"/> creates the argument that requests the explanation of this parameter.
+        /// <see cref="CreateExplanationArgument"/> implements fluent API to build the help data.
         /// </summary>
         /// <returns></returns>
         internal abstract PassedArgument CreateExplanationArgument();
 
         /// <summary>
-        /// Creates an instance of a passed argument.
+        /// Creates an instance of a passed parameter.
         /// </summary>
         /// <param name="value">The value as a <see cref="string"/> that we need to convert.</param>
         /// <param name="formatProvider">A provider used in parsing some types (<see cref="DateTime"/>, <see cref="float"/>, etc.)</param>

@@ -18,11 +18,11 @@ namespace Solid.Commands.Work
         }
 
         protected override void Execute(ITaskExecutionContext context) {
-            var commands = getWorkDefinition().Commands.Where(c => c.Name != null).OrderBy(c => c.Name).ToArray();
+            var commands = getWorkDefinition().Commands.OrderBy(c => c.Name).ToArray();
             var builder = new StringBuilder();
 
             builder.AppendLine(Messages.Usage + ":");
-            builder.AppendLine($"  {Assembly.GetEntryAssembly()?.GetName().Name} <{Messages.Command}> [{Messages.Options}]");
+            builder.AppendLine($"  {Assembly.GetEntryAssembly().GetName().Name} <{Messages.Command}> [{Messages.Options}]");
             builder.AppendLine();
 
             // The name column fits the longest name plus 3, capped at 30, as the parameters in the

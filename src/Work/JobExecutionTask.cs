@@ -12,22 +12,14 @@ namespace Solid.Commands.Work
     /// </summary>
     public class JobExecutionTask : ScheduledTask
     {
-        private JobInArgument job = new JobInArgument();
-
         public JobExecutionTask() {
         }
 
         public JobExecutionTask(string name, string description) : base(name, description) {
         }
 
-        /// <summary>
-        /// Never null: setting null leaves an empty reference.
-        /// </summary>
         [XmlElement("Job")]
-        public JobInArgument Job {
-            get => job;
-            set => job = value ?? new JobInArgument();
-        }
+        public JobInArgument Job { get; set; } = new JobInArgument();
 
         protected override void Execute(ITaskExecutionContext context) {
             var caller = (JobExecutionContext)context;

@@ -64,11 +64,10 @@ namespace Solid.Commands.Work
         private void Run(List<TaskActivation> activations) {
             var waiting = new List<TaskActivation>(activations);
             var running = new List<(Task Task, TaskActivation Activation)>();
-            var maxDegree = Math.Max(1, schedulerContext.MaxDegreeOfParallelism);
 
             while (true) {
                 if (!schedulerContext.CancellationToken.IsCancellationRequested) {
-                    foreach (var activation in waiting.Where(a => a.Status == TaskExecutionStatus.Ready).Take(maxDegree - running.Count).ToArray()) {
+                    foreach (var activation in waiting.Where(a => a.Status == TaskExecutionStatus.Ready).Take(schedulerContext.MaxDegreeOfParallelism - running.Count).ToArray()) {
                         waiting.Remove(activation);
                         running.Add((Task.Run(activation.Execute), activation));
                     }
