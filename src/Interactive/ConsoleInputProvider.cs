@@ -48,12 +48,7 @@ namespace Solid.Commands.Interactive
 			{
 				try
 				{
-					if (!Console.IsOutputRedirected && Console.WindowWidth > 0)
-					{
-						return Console.WindowWidth;
-					}
-
-					return 80;
+					return !Console.IsOutputRedirected && Console.WindowWidth > 0 ? Console.WindowWidth : 80;
 				}
 				catch (Exception)
 				{
