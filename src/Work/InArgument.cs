@@ -58,7 +58,7 @@ namespace Solid.Commands.Work
 
             ((JobExecutionContext)context).SetValue(ArgumentName, value);
 
-            return true;
+            return IsValid(propertyInfo.Name, isRequired, context, messageLog);
         }
 
         /// <summary>

@@ -41,13 +41,15 @@ namespace Solid.Commands.Tests
 			Assert.EndsWith("count 3" + Environment.NewLine, output);
 		}
 
-		[Fact]
-		public void ACommandAskedForIsFoundByItsName()
+		[Theory]
+		[InlineData("hello", 0, "found hello")]
+		[InlineData("nosuch", 8, "Target: The command \"nosuch\" was not found.\nCommand \"call\": aborted.")]
+		public void ACommandAskedForIsFoundByItsName(string answer, int expectedExitCode, string expectedOutput)
 		{
-			var (exitCode, output) = Run("call", "hello\n\n");
+			var (exitCode, output) = Run("call", answer + "\n\n");
 
-			Assert.Equal(0, exitCode);
-			Assert.EndsWith("found hello" + Environment.NewLine, output);
+			Assert.Equal(expectedExitCode, exitCode);
+			Assert.EndsWith(expectedOutput.Replace("\n", Environment.NewLine) + Environment.NewLine, output);
 		}
 
 		[Fact]
