@@ -230,8 +230,11 @@ namespace Solid.Commands
             {
             }
 
-            for (; pos < line.Length && !char.IsWhiteSpace(line[pos]); pos++)
+            // A quoted program path, such as "C:\Program Files\app.exe", ends at its closing quote.
+            var quoted = false;
+            for (; pos < line.Length && (quoted || !char.IsWhiteSpace(line[pos])); pos++)
             {
+                quoted ^= line[pos] == '"';
             }
 
             // A line with only the program name returns null instead of an empty string.

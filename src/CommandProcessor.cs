@@ -637,7 +637,7 @@ namespace Solid.Commands
                 return Math.Min(120, Math.Max(30, processingContext.UIContext.InputProvider.WindowWidth - margin - 3));
             }
 
-            if (Environment.UserInteractive)
+            if (Environment.UserInteractive && !Console.IsOutputRedirected)
             {
                 return Math.Min(120, Math.Max(30, Console.WindowWidth - margin - 3));
             }

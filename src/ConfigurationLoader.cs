@@ -102,9 +102,15 @@ namespace Solid.Commands
                     // that are already loaded.
                     AppDomain.CurrentDomain.AssemblyResolve += ResolveAssembly;
 
-                    var xmlSerializer = new XmlSerializer(typeof(T), null, customTypes, null, CommandProcessor.Namespace);
-
-                    AppDomain.CurrentDomain.AssemblyResolve -= ResolveAssembly;
+                    XmlSerializer xmlSerializer;
+                    try
+                    {
+                        xmlSerializer = new XmlSerializer(typeof(T), null, customTypes, null, CommandProcessor.Namespace);
+                    }
+                    finally
+                    {
+                        AppDomain.CurrentDomain.AssemblyResolve -= ResolveAssembly;
+                    }
 
                     return (T)xmlSerializer.Deserialize(reader);
                 }

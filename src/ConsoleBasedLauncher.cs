@@ -207,8 +207,8 @@ namespace Solid.Commands
             // The process-wide default cultures are saved here and restored in the finally block,
             // so threads created during processing use this.culture without the change outliving
             // the call. When this.culture is null, the defaults are cleared for the duration.
-            var culture = CultureInfo.CurrentCulture;
-            var cultureUi = CultureInfo.CurrentUICulture;
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            var cultureUi = CultureInfo.DefaultThreadCurrentUICulture;
 
             CultureInfo.DefaultThreadCurrentCulture = this.culture;
             CultureInfo.DefaultThreadCurrentUICulture = this.culture;

@@ -32,7 +32,7 @@ namespace Solid.Commands
         public static string ToLogString(this AggregateException value)
         {
             var builder = new StringBuilder(1024);
-            while (value.InnerException is AggregateException agg)
+            while (value.InnerExceptions.Count == 1 && value.InnerException is AggregateException agg)
             {
                 value = agg;
             }
@@ -59,10 +59,10 @@ namespace Solid.Commands
 
             var exceptionType = exc.GetType();
 
-            // Generic exception types are shown by their base type name plus argument names, for
-            // example Base<Int32>, instead of the long FullName.
+            // Generic exception types are shown by their own name plus argument names, for
+            // example Failure<Int32>, instead of the long FullName.
             var name = exceptionType.IsGenericType ?
-                exceptionType.BaseType.Name + "<" + string.Join(", ", exceptionType.GetGenericArguments().Select(ga => ga.Name)) + ">" :
+                exceptionType.Name.Split('`')[0] + "<" + string.Join(", ", exceptionType.GetGenericArguments().Select(ga => ga.Name)) + ">" :
                 exceptionType.FullName;
 
             builder.AppendLine(name);

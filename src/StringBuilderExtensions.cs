@@ -27,9 +27,10 @@ namespace Solid.Commands
         {
             builder.Append("  "); // indent
 
-            // The subject shares the row with the description only when it is shorter than margin
-            // + 2; otherwise it takes its own line and the description starts on the next one.
-            bool fits = subject.Length < margin + 2;
+            // The subject shares the row with the description only when it is shorter than margin,
+            // so a space still parts them; otherwise it takes its own line and the description
+            // starts on the next one.
+            bool fits = subject.Length < margin;
             if (fits)
             {
                 builder.Append(subject.PadRight(margin));

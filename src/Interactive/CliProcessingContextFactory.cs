@@ -117,7 +117,9 @@ namespace Solid.Commands.Interactive
             if (string.IsNullOrWhiteSpace(line)) return null;
             int start = 0;
             while (Char.IsWhiteSpace(line[start])) start++;
-            while (start < line.Length && !Char.IsWhiteSpace(line[start])) start++;
+            // A quoted program path ends at its closing quote, not at a space inside it.
+            bool quoted = false;
+            for (; start < line.Length && (quoted || !Char.IsWhiteSpace(line[start])); start++) quoted ^= line[start] == '"';
             // A command line holding only the program path has no parameters.
             if (start == line.Length) return null;
             

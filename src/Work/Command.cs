@@ -259,7 +259,7 @@ namespace Solid.Commands.Work
 			// This is the *inverse* of iterating the task.RequiredTasks.
 
 			var dependentTaskNames = Tasks
-				.Where(t => t.RequiredTasks.Any(d => link.Name.Equals(d.TaskName, StringComparison.Ordinal)))
+				.Where(t => t.RequiredTasks.Any(d => link.Name.Equals(d.TaskName, StringComparison.OrdinalIgnoreCase)))
 				.Select(t => t.Name);
 
 			foreach (var dependentTaskName in dependentTaskNames)
@@ -359,7 +359,7 @@ namespace Solid.Commands.Work
 					continue;
 				}
 
-				// Existence is matched ignoring case, while chain walking matches names exactly.
+				// Names are matched ignoring case, as in the chain walk and the run.
 				var existsInJob = Tasks.Any(j => dependency.TaskName.Equals(j.Name, StringComparison.OrdinalIgnoreCase));
 
 				if (existsInJob)

@@ -144,7 +144,7 @@ namespace Solid.Commands.Work
 
 			// Duplicate task names are matched ignoring case, which is stricter than the ordinal
 			// check done during validation.
-			var taskExists = Command.Tasks.Any(t => t.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
+			var taskExists = Command.Tasks.Any(t => name.Equals(t.Name, StringComparison.OrdinalIgnoreCase));
 
 			if (taskExists)
 			{
@@ -213,7 +213,7 @@ namespace Solid.Commands.Work
 				throw new ArgumentException(String.Format(Messages.InvalidName, name), nameof(name));
 			}
 
-			if (Command.Tasks.Any(t => t.Name.Equals(name, StringComparison.OrdinalIgnoreCase)))
+			if (Command.Tasks.Any(t => name.Equals(t.Name, StringComparison.OrdinalIgnoreCase)))
 			{
 				throw new ArgumentException(String.Format(Messages.TaskNameExists, name, Command.Name), nameof(name));
 			}

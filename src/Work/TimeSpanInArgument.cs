@@ -25,8 +25,7 @@ namespace Solid.Commands.Work
         [XmlIgnore]
         public TimeSpan? DefaultValue {
             get => value;
-            // Assigning null throws InvalidOperationException from Nullable.Value.
-            set => this.value = value.Value;
+            set => this.value = value;
         }
 
 

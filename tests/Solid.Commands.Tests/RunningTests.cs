@@ -120,21 +120,23 @@ namespace Solid.Commands.Tests
 			Assert.Equal(new[] { "ran before", "hello Ann", "ran after" }, output.Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
 		}
 
-		[Fact]
-		public void VerifyReportsACircularTaskDependency()
+		[Theory]
+		[InlineData("b", 1)]
+		[InlineData("ROOT", 0)]
+		public void VerifyReportsACircularTaskDependencyButNotADifferenceInLetterCase(string dependency, int expectedExitCode)
 		{
 			var work = new WorkBuilder().AddCommand("build", null, c =>
 			{
 				c.AddTask<LogTask>("root");
 				c.AddTask<LogTask>("a").DependingOnTask("root");
 				c.AddTask<LogTask>("b").DependingOnTask("a");
-				c.Command.Tasks[1].RequiredTasks.Add(new TaskDependency("b"));
+				c.Command.Tasks[1].RequiredTasks[0] = new TaskDependency(dependency);
 			});
 
 			var (exitCode, output) = Launch.Run(work, "build -verify");
 
-			Assert.Equal(1, exitCode);
-			Assert.Contains(string.Format(Messages.CircularTaskDependency, "a"), output);
+			Assert.Equal(expectedExitCode, exitCode);
+			Assert.Equal(expectedExitCode == 1, output.Contains(string.Format(Messages.CircularTaskDependency, "a")));
 		}
 
 		[Fact]
