@@ -104,7 +104,7 @@ namespace Solid.Commands
             }
             else if (argument.Type == ParameterType.BooleanParameter && (bool)argument.Value)
             {
-                if (parameter.Name == "help")
+                if (parameter.Name == CommandProcessor.HelpSwitchName)
                 {
                     // This relies on the enum order placing Execute and Validate at or below Help
                     // and Explain above it.
@@ -113,7 +113,7 @@ namespace Solid.Commands
                         this.mode = ExecutionMode.Help;
                     }
                 }
-                else if (parameter.Name == "verify" && this.mode == ExecutionMode.Execute)
+                else if (parameter.Name == CommandProcessor.ValidateSwitchName && this.mode == ExecutionMode.Execute)
                 {
                     this.mode = ExecutionMode.Validate;
                 }

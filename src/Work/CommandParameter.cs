@@ -25,15 +25,15 @@ namespace Solid.Commands.Work
         /// <summary>
         /// Internal collection of argument names the user cannot use (e.g. "help", etc.)
         /// </summary>
-        internal static HashSet<string> ReservedArgumentNames { get; } = new HashSet<string>(StringComparer.InvariantCultureIgnoreCase) { "h", "help", "v", "verify" };
+        internal static HashSet<string> ReservedArgumentNames { get; } = new HashSet<string>(StringComparer.InvariantCultureIgnoreCase) { CommandProcessor.HelpSwitchAlias, CommandProcessor.HelpSwitchName, CommandProcessor.ValidateSwitchAlias, CommandProcessor.ValidateSwitchName };
 
         /// <summary>
         /// Yields the generic arguments with their specs: help switch, etc.
         /// </summary>
         internal static IEnumerable<CommandParameter> GenericParameters { get; } = new CommandParameter[]
                 {
-                    new BooleanParameter { AliasName = "h", Name = "help", Description = Messages.HelpSwitchDescription },
-                    new BooleanParameter { AliasName = "v", Name = "verify", Description = Messages.ValidateSwitchDescription }
+                    new BooleanParameter { AliasName = CommandProcessor.HelpSwitchAlias, Name = CommandProcessor.HelpSwitchName, Description = Messages.HelpSwitchDescription },
+                    new BooleanParameter { AliasName = CommandProcessor.ValidateSwitchAlias, Name = CommandProcessor.ValidateSwitchName, Description = Messages.ValidateSwitchDescription }
                 };
 
         /// <summary>

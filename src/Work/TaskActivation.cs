@@ -77,9 +77,9 @@ namespace Solid.Commands.Work
         }
 
         private void HandleDependencyStatusChange(TaskActivation requiredActivation, TaskActivationEventArgs args) {
-            // Statuses numbered 3 or below are treated as not yet final and ignored; only terminal
-            // states settle a dependency.
-            if ((int)args.Status <= 3) {
+            // Statuses up to Processing are not yet final and ignored; only terminal states settle
+            // a dependency.
+            if (args.Status <= TaskExecutionStatus.Processing) {
                 return;
             }
             // Matching is case-insensitive, like name comparisons in TaskBuilder.
