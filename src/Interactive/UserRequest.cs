@@ -4,7 +4,7 @@ using System.Diagnostics;
 
 namespace Solid.Commands.Interactive
 {
-	[DebuggerDisplay("Question = {Question}, Description = {Description}")]
+	[DebuggerDisplay("Prompt = {Prompt}, Description = {Description}")]
 	public class UserRequest
 	{
 		#region constructors

@@ -19,7 +19,7 @@ namespace Solid.Commands.Work
     [XmlInclude(typeof(StringParameter))]
     [XmlInclude(typeof(TimeSpanParameter))]
     [XmlInclude(typeof(UuidParameter))]
-    [DebuggerDisplay("Name = {" + nameof(Name) + "}, Alias = {Alias}, " + nameof(IsRequired) + " = {" + nameof(IsRequired) + "}")]
+    [DebuggerDisplay("Name = {" + nameof(Name) + "}, Alias = {AliasName}, " + nameof(IsRequired) + " = {" + nameof(IsRequired) + "}")]
     public abstract class CommandParameter : NamedObject
     {
         /// <summary>

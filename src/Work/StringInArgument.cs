@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 
 namespace Solid.Commands.Work
 {
-    [DebuggerDisplay("ArgumentName = {ArgumentName}, ConfiguredValue = {ConfiguredValue}, Type = {Type}")]
+    [DebuggerDisplay("ArgumentName = {ArgumentName}, DefaultValue = {DefaultValue}, Type = {Type}")]
     public sealed class StringInArgument : InArgument
     {
         private string configuredValue;

@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 
 namespace Solid.Commands.Work
 {
-    [DebuggerDisplay("ArgumentName = {ArgumentName}, ConfiguredValue = {ConfiguredValue}, Type = {Type}")]
+    [DebuggerDisplay("ArgumentName = {ArgumentName}, DefaultValue = {DefaultValue}, Type = {Type}")]
     public class TimeSpanInArgument : InArgument
     {
 

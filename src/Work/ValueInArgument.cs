@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 
 namespace Solid.Commands.Work
 {
-    [DebuggerDisplay("ArgumentName = {ArgumentName}, ConfiguredValue = {ConfiguredValue}, Type = {Type}")]
+    [DebuggerDisplay("ArgumentName = {ArgumentName}, DefaultValue = {DefaultValue}, Type = {Type}")]
     public abstract class ValueInArgument<T> : InArgument where T:struct
     {
         private T configuredValue;
