@@ -132,12 +132,12 @@ namespace Solid.Commands
             var baseType = typeof(NamedObject);
             var inArgumentType = typeof(InArgument);
             var passedArgumentType = typeof(PassedArgument);
-            var supportedArgumentType = typeof(CommandParameter);
+            var commandParameterType = typeof(CommandParameter);
 
             // Only concrete public non-generic classes deriving from the configuration base types
             // are offered to the serializer as known types.
             return assembly.GetTypes().Where(t => t.IsClass && t.IsPublic && !t.IsAbstract && !t.IsGenericTypeDefinition
-                                               && (t.IsSubclassOf(baseType) || t.IsSubclassOf(inArgumentType) || t.IsSubclassOf(passedArgumentType) || t.IsSubclassOf(supportedArgumentType)));
+                                               && (t.IsSubclassOf(baseType) || t.IsSubclassOf(inArgumentType) || t.IsSubclassOf(passedArgumentType) || t.IsSubclassOf(commandParameterType)));
         }
 
         private static Assembly ResolveAssembly(object sender, ResolveEventArgs args)

@@ -86,18 +86,18 @@ namespace Solid.Commands
                     builder.AppendFormat("- {0}: {1}\r\n", Messages.ActualValue, actual.ActualValue);
                 }
             }
-            else if (exc is XmlSchemaValidationException etc)
+            else if (exc is XmlSchemaValidationException schemaException)
             {
-                builder.AppendFormat("- {0}: {1}\r\n", Messages.LineNumber, etc.LineNumber);
-                builder.AppendFormat("- {0}: {1}\r\n", Messages.ColumnNumber, etc.LinePosition);
+                builder.AppendFormat("- {0}: {1}\r\n", Messages.LineNumber, schemaException.LineNumber);
+                builder.AppendFormat("- {0}: {1}\r\n", Messages.ColumnNumber, schemaException.LinePosition);
 
-                if (etc.SourceUri != null)
+                if (schemaException.SourceUri != null)
                 {
-                    builder.AppendFormat("- {0}: {1}\r\n", Messages.SchemaUri, etc.SourceUri);
+                    builder.AppendFormat("- {0}: {1}\r\n", Messages.SchemaUri, schemaException.SourceUri);
                 }
-                if (etc.SourceObject != null)
+                if (schemaException.SourceObject != null)
                 {
-                    builder.AppendFormat("- {0}: {1}\r\n", Messages.SourceObject, etc.SourceObject.ToString());
+                    builder.AppendFormat("- {0}: {1}\r\n", Messages.SourceObject, schemaException.SourceObject.ToString());
                 }
             }
             else if (exc is AggregateException ae)

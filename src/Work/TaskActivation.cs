@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Resources;
 using System.Threading;
-#pragma warning disable CS0618
 
 namespace Solid.Commands.Work
 {

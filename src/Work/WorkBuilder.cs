@@ -114,7 +114,7 @@ namespace Solid.Commands.Work {
         }
 
         public WorkBuilder AddWork(Command command) {
-            if ((object)command == null) {
+            if (command == null) {
                 throw new ArgumentNullException(nameof(command));
             }
 
