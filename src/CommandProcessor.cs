@@ -337,7 +337,7 @@ namespace Solid.Commands
             builder.Append("  ");
 
             var style = GetCommandlineSettings();
-            builder.AppendColumn(CreateCommandSyntaxBnrLine(processingContext.Command, style), 0, cw);
+            builder.AppendColumn(CreateCommandSyntaxLine(processingContext.Command, style), 0, cw);
 
             // Commands without parameters end after the syntax line, which also avoids calling Max
             // on an empty sequence below.
@@ -565,7 +565,7 @@ namespace Solid.Commands
             }
         }
 
-        private static string CreateCommandSyntaxBnrLine(Command job, CliSettings style)
+        private static string CreateCommandSyntaxLine(Command job, CliSettings style)
         {
             var builder = new StringBuilder();
 

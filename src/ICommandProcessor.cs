@@ -7,8 +7,7 @@ namespace Solid.Commands
 	public interface ICommandProcessor
 	{
 		/// <summary>
-		/// The return value is an int, presumably a process exit code; a null timeout passes no
-		/// time limit to the call.
+		/// Returns the process exit code; a null timeout passes no time limit to the call.
 		/// </summary>
 		int Execute(int maxDegreeOfParallellism, TimeSpan? timeOut = null);
 
